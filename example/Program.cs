@@ -51,7 +51,7 @@ while ((line = Console.ReadLine()) != null)
     var after = State();
     foreach (var (key, value) in after.Where(entry => before[entry.Key] != entry.Value))
     {
-        Console.WriteLine($"{key}: {value.Replace("\n", "\\n")}");
+        Console.WriteLine($"{key}: {value?.Replace("\n", "\\n")}");
     }
 
     before = after;
@@ -124,7 +124,7 @@ void Call(string[] target, string arg)
 {
     var component = scene.FirstOrDefault(c => c.GetType().Name == target[0]) ?? throw new ArgumentException($"No component named {target[0]}");
     var method = component.GetType().GetMethod(target[1]) ?? throw new ArgumentException($"No method named {target[1]}");
-    var result = method.Invoke(component, method.GetParameters().Select(p => Convert.ChangeType(arg, p.ParameterType)).ToArray());
+    var result = method.Invoke(component, method.GetParameters().Select(p => Convert.ChangeType(arg ?? "", p.ParameterType)).ToArray());
     if (method.ReturnType != typeof(void))
     {
         Console.WriteLine(result);
