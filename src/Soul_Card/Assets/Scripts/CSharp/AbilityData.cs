@@ -34,12 +34,12 @@ public class AbilityData : MonoBehaviour
 
         foreach (var child in view.Q<VisualElement>("Ability_Parent").Children().ToList())
         {
-            var parent = child.Children().ToList();
+            var children = child.Children().ToList();
 
-            if (parent[0] is Label activeText)
+            if (children[0] is Label activeText)
                 activeTexts.Add(activeText);
 
-            if (parent[1] is Label abilityName)
+            if (children[1] is Label abilityName)
                 abilityNames.Add(abilityName);
         }
 
@@ -93,11 +93,11 @@ public class AbilityData : MonoBehaviour
 
         foreach (var child in abilityBoxes)
         {
-            var parentage = child.Children().ToList();
+            var children = child.Children().ToList();
 
-            namesList.Add(parentage[0] as Label);
-            detailsList.Add(parentage[1] as TextField);
-            notesList.Add(parentage[2] as TextField);
+            namesList.Add(children[0] as Label);
+            detailsList.Add(children[1] as TextField);
+            notesList.Add(children[2] as TextField);
         }
 
         foreach (var child in detailsList)

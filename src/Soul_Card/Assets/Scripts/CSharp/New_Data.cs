@@ -65,11 +65,11 @@ public class New_Data : MonoBehaviour
         tagText = cardRoot.Q<Label>("");
         icons = cardRoot.Q<VisualElement>("CardIcons");
 
-        List<VisualElement> runmer = new List<VisualElement>();
+        List<VisualElement> tagIcons = new List<VisualElement>();
         foreach(VisualElement child in icons.Children()){
-            runmer.Add(child);
+            tagIcons.Add(child);
         }
-        tags = runmer.ToArray();
+        tags = tagIcons.ToArray();
 
         tagText = cardRoot.Q<Label>("TagText");
         chara = cardRoot.Q<VisualElement>("Character").style;
