@@ -62,7 +62,6 @@ public class New_Data : MonoBehaviour
         //==============================================================================
         var cardRoot = cardDocument.rootVisualElement;
 
-        tagText = cardRoot.Q<Label>("");
         icons = cardRoot.Q<VisualElement>("CardIcons");
 
         List<VisualElement> tagIcons = new List<VisualElement>();
@@ -127,8 +126,7 @@ public class New_Data : MonoBehaviour
                 sb.Append(tagNames[i]);
                 count++;
             }
-            bool value = tagToggles[i].value;
-            tags[i].style.display = value ? DisplayStyle.Flex : DisplayStyle.None;
+            tags[i].style.display = tagToggles[i].value ? DisplayStyle.Flex : DisplayStyle.None;
         }
         tagText.text = sb.ToString();
     }
